@@ -19,7 +19,7 @@ namespace KNmChftoBD
     {
         /// <summary>
         /// Holds a null reference until Set_Appserver runs. It is replaced on every reconnect, and
-        /// the channel it held before is neither closed nor aborted.
+        /// the channel it held before is aborted.
         /// </summary>
         private IKNmChftoWCF com;
         /// <summary>
@@ -42,22 +42,22 @@ namespace KNmChftoBD
         /// Rebuilds the channel and then repeats the last login. The contract requires a session,
         /// so a new channel starts logged out until this login succeeds. Login code 1 is the
         /// failure the client sees. A transport failure during this login makes ProgramLogin return
-        /// 0, which is not treated as a failure here.
+        /// 0 with the integer 0 as its data, and it is reported the same way.
         /// </summary>
         private void InicializaServer()
         {
             // Must come before the login, because the login runs on whatever channel is current.
             Set_Appserver(g_valueA, g_valueB);
             //Logueando a servidor
-            if ( ProgramLogin( g_data_in, out g_data_out, out g_Txterror  ) == 1)
+            if ( ProgramLogin( g_data_in, out g_data_out, out g_Txterror  ) == 1 || g_data_out is int)
                 throw new COMException(g_Txterror);        
         }
         #region IAppServer Members
         #region
         /// <summary>
-        /// A transport error or timeout leads to one reconnect and one retry. The retry is not
-        /// wrapped, so a second failure reaches COM as a raw .NET exception. The service may
-        /// already have applied the updates before the retry.
+        /// A transport error or timeout leads to one reconnect, but the updates are not sent again,
+        /// because the service may already have applied them. The failure reaches COM as a
+        /// COMException.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -70,19 +70,15 @@ namespace KNmChftoBD
                 return _result;
             }
             catch (System.ServiceModel.FaultException ex) { throw new COMException(ex.Message); }
-            catch (System.ServiceModel.CommunicationException )
+            catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object _result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (_result == null) return DBNull.Value;
-                return _result;
+                throw new COMException(ex.Message);
             }
-             catch (System.TimeoutException)
+             catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                object _result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (_result == null) return DBNull.Value;
-                return _result;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex) { throw new COMException(ex.GetType().FullName + ex.Message); }
         }
@@ -371,6 +367,8 @@ namespace KNmChftoBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmChftoWCF>(valueA, valueB).Channel;
         }
         #endregion        
@@ -495,7 +493,8 @@ namespace KNmChftoBD
         #region
         /// <summary>
         /// A faulted channel cannot close cleanly, so it is aborted. Close on a healthy channel can
-        /// still throw if the service cannot be reached.
+        /// still throw if the service cannot be reached; the channel is then aborted and the
+        /// exception goes on.
         /// </summary>
         public void Dispose()
         {
@@ -504,7 +503,15 @@ namespace KNmChftoBD
                 if (((IClientChannel)com).State == CommunicationState.Faulted)
                     ((IClientChannel)com).Abort();
                 else
-                    ((IClientChannel)com).Close();
+                    try
+                    {
+                        ((IClientChannel)com).Close();
+                    }
+                    catch (Exception)
+                    {
+                        ((IClientChannel)com).Abort();
+                        throw;
+                    }
         }
         #endregion     
         #endregion

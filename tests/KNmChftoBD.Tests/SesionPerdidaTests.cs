@@ -54,6 +54,16 @@ namespace KNmChftoBD.Tests
             Assert.Equal("Usuario o clave no válidos",
                 Assert.Throws<COMException>(() => gateway.Progreso(new object[] { "P1" }, out salida, out error)).Message);
         }
+
+        [Fact]
+        public void AS_ApplyUpdates_ReconectaPeroNoReenviaElDelta()
+        {
+            KNmChfto gateway = ConectarYPerderSesion();
+            object dueno = "";
+            int errores;
+            Assert.Throws<COMException>(() => gateway.AS_ApplyUpdates("Clientes", "delta", -1, out errores, ref dueno));
+            Assert.Equal("delta", gateway.AS_ApplyUpdates("Clientes", "delta", -1, out errores, ref dueno));
+        }
         #endregion
 
         #region Llamadas que no reconectan
