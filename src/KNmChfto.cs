@@ -330,10 +330,8 @@ namespace KNmChftoBD
         {
             try
             {
-                Object[] _args;
-                _args = (Object[])pArrPrograma;
                 object[] pDataOUT2;
-                com.BuscarPathProgramaArreglo(_args, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
+                com.BuscarPathProgramaArreglo((Object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
                 pDataOUT = pDataOUT2;
             }
             catch (System.ServiceModel.FaultException ex) { throw new COMException(ex.Message); }
@@ -347,10 +345,7 @@ namespace KNmChftoBD
         {
             try
             {
-                Object[] _args;
-                _args = (Object[])pDataIN;
-                int d = com.GenerarRMT(_args);
-                return d;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex) { throw new COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
@@ -377,8 +372,7 @@ namespace KNmChftoBD
         {
             try
             {
-                Object[] _args = (Object[])pDataIN;
-                com.AsignaEmpresa(_args);
+                com.AsignaEmpresa((Object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex) { throw new COMException(ex.Message); }
             catch (System.ServiceModel.CommunicationException ex) { throw new COMException(ex.GetType().FullName + "  " + Message); }
